@@ -380,21 +380,6 @@ public class Form1 : System.Windows.Forms.Form
 			txtOutputFolder.Text += "\\";
 		}
 
-		// Input, output and menu controls stay disabled while the pack dialog runs. Every one of
-		// them is re-enabled below.
-		btnBrowseInputFolder.Enabled = false;
-		txtInputFolder.Enabled = false;
-		btnBrowseOutputFolder.Enabled = false;
-		txtOutputFolder.Enabled = false;
-		btnGo.Enabled = false;
-
-		MenuItem1.Enabled = false;
-		MenuItem2.Enabled = false;
-		MenuItem3.Enabled = false;
-		MenuItem4.Enabled = false;
-		MenuItem5.Enabled = false;
-
-		StatusBar1.Text = "Working ....";
 		string lastfilename = null;
 
 
@@ -430,6 +415,22 @@ public class Form1 : System.Windows.Forms.Form
 			MessageBox.Show("Transfer Aborted - Could not create Output folder.", "mboxPack", MessageBoxButtons.OK, MessageBoxIcon.Information);
 			return;
 		}
+
+		// Input, output and menu controls stay disabled while the pack dialog runs. Every one of
+		// them is re-enabled below.
+		btnBrowseInputFolder.Enabled = false;
+		txtInputFolder.Enabled = false;
+		btnBrowseOutputFolder.Enabled = false;
+		txtOutputFolder.Enabled = false;
+		btnGo.Enabled = false;
+
+		MenuItem1.Enabled = false;
+		MenuItem2.Enabled = false;
+		MenuItem3.Enabled = false;
+		MenuItem4.Enabled = false;
+		MenuItem5.Enabled = false;
+
+		StatusBar1.Text = "Working ....";
 
 		// lastfilename is always null here. Both path arguments are the output folder with ".sbd"
 		// removed.

@@ -422,9 +422,9 @@ namespace mboxPack
 						}
 
 						doThunderReStor(
-							thisInputFolder + "\\"+ dir.ToString()
-							, thisOutputFolder + ".sbd\\"+ dir.ToString()
-							, thisOutputFolder + ".sbd\\"+ dir.ToString()
+							thisInputFolder + "\\"+ dir.Name
+							, thisOutputFolder + ".sbd\\"+ dir.Name
+							, thisOutputFolder + ".sbd\\"+ dir.Name
 							);
 					}
 				}
