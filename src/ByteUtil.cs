@@ -143,7 +143,7 @@ public class ByteUtil
 		ans = ByteSplit(source,token,Limit);
 
 
-		string[] answer = new string[ans.Count];
+		string[] answer = new string[ans == null ? 0 : ans.Count];
 		for (int counter = 0; counter < answer.Length; counter ++)
 			answer[counter] = Encoding.ASCII.GetString((byte[])ans[counter]);
 

@@ -404,9 +404,9 @@ public class Form1 : System.Windows.Forms.Form
 			// This is the sibling .msf file for the chosen name. For example,
 			// "c:\out\mboxPack-1.sbd" maps to "c:\out\mboxPack-1.msf". Any existing one is deleted
 			// before the pack runs.
-			if (File.Exists(outputMboxDir.Replace(".sbd", "") + ".msf"))
+			if (File.Exists(txtOutputFolder.Text + outputMbox.Replace(".sbd", "") + ".msf"))
 			{
-				File.Delete(outputMboxDir.Replace(".sbd", "") + ".msf");
+				File.Delete(txtOutputFolder.Text + outputMbox.Replace(".sbd", "") + ".msf");
 			}
 
 		}
@@ -432,10 +432,10 @@ public class Form1 : System.Windows.Forms.Form
 
 		StatusBar1.Text = "Working ....";
 
-		// lastfilename is always null here. Both path arguments are the output folder with ".sbd"
-		// removed.
-		mboxPack.mboxPack mb = new mboxPack.mboxPack(lastfilename, txtInputFolder.Text, outputMboxDir.Replace(".sbd", ""),
-		outputMboxDir.Replace(".sbd", ""), StatusBar1, 999,
+		// lastfilename is always null here. Both path arguments are the new folder's path without
+		// its ".sbd" ending.
+		mboxPack.mboxPack mb = new mboxPack.mboxPack(lastfilename, txtInputFolder.Text, txtOutputFolder.Text + outputMbox.Replace(".sbd", ""),
+		txtOutputFolder.Text + outputMbox.Replace(".sbd", ""), StatusBar1, 999,
 		this.isRegistered, @"mboxPack",
 		"Please consider registering mboxPack.\r\n\r\nYou may visit :\r\nhttps://purchase.example/buy?item=PRODUCT_ID\r\nto purchase mboxPack now!\r\n\r\nor you may want to visit :\r\nhttp://vendor.example/mboxpack.html\r\nfor additional information\r\n\r\nThanks for trying mboxPack!\r\n\r\nSincerely, \r\nCalneVo Corp. Sales \r\nsales@vendor.example\r\n\r\n");
 
@@ -443,6 +443,7 @@ public class Form1 : System.Windows.Forms.Form
 		// time. The re-enabling below runs after the pack dialog closes.
 		this.Visible = false;
 		mb.ShowDialog();
+		mb.Dispose();
 		this.Visible = true;
 
 		btnBrowseInputFolder.Enabled = true;

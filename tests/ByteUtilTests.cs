@@ -26,6 +26,7 @@ public class ByteUtilTests
 		Assert.Equal(new[] { "a", "b,c,d" }, ByteUtil.ByteSplit("a,b,c,d", ",", 2));
 		Assert.Equal(new[] { "a", "b", "" }, ByteUtil.ByteSplit("a,b,", ",", -1));
 		Assert.Null(ByteUtil.ByteSplit(Ascii("a,b"), ",", 0));
+		Assert.Empty(ByteUtil.ByteSplit("", ",", -1));
 		Assert.Equal(-1, ByteUtil.ByteFind(Ascii("hello world"), "x"));
 	}
 }

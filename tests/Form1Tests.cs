@@ -74,4 +74,29 @@ public class Form1Tests
 			Assert.Equal("mboxPack-2.sbd", Helpers.Call(form, "GetCertainDirName", output, "mboxPack.sbd"));
 		}
 	}
+
+	[Fact]
+	public void GoPacksInTheOutputFolderAndAnAbortLeavesTheWindowUsable()
+	{
+		string input = Helpers.NewFolder();
+		File.WriteAllText(input + "/a.eml", "Subject: A\r\n\r\nBody one.\r\n");
+		string output = Helpers.NewFolder() + "/Inbox.sbd";
+		Directory.CreateDirectory(output);
+		File.WriteAllText(output + "/mboxPack.msf", "stale");
+		using (Form1 form = new Form1())
+		{
+			form.txtInputFolder.Text = input;
+			form.txtOutputFolder.Text = output;
+			Helpers.ClickThrough(form, "btnGo_Click_1");
+			Assert.Contains("Body one.", File.ReadAllText(output + "/mboxPack"));
+			Assert.False(File.Exists(output + "/mboxPack.msf"));
+
+			// A plain file in the way of the new folder aborts the run, and the window stays usable.
+			File.WriteAllText(output + "/mboxPack-1.sbd", "");
+			Helpers.ClickThrough(form, "btnGo_Click_1");
+			Assert.True(form.btnGo.Enabled);
+			Assert.True(form.MenuItem1.Enabled);
+			Assert.NotEqual("Working ....", form.StatusBar1.Text);
+		}
+	}
 }

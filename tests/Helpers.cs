@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Windows.Forms;
+
+// The tests drive windows on one thread at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 static class Helpers
 {
@@ -13,6 +17,33 @@ static class Helpers
 	public static void Click(object target, string handler)
 	{
 		Call(target, handler, null, EventArgs.Empty);
+	}
+
+	// Clicks a handler that opens modal windows, and answers them as the user does: Proceed in
+	// the pack dialog, OK in each message box.
+	public static void ClickThrough(Form form, string handler)
+	{
+		bool proceeded = false;
+		using (Timer timer = new Timer())
+		{
+			timer.Interval = 200;
+			timer.Tick += delegate
+			{
+				Form top = Application.OpenForms[Application.OpenForms.Count - 1];
+				if (!(top is mboxPack.mboxPack))
+				{
+					if (top != form)
+						top.Close();
+				}
+				else if (!proceeded)
+				{
+					proceeded = true;
+					top.BeginInvoke(new MethodInvoker(delegate { Click(top, "button1_Click"); }));
+				}
+			};
+			timer.Start();
+			Click(form, handler);
+		}
 	}
 
 	public static string NewFolder()

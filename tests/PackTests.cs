@@ -27,7 +27,7 @@ public class PackTests
 		string output = Helpers.NewFolder();
 		File.WriteAllText(input + "/a.eml", Crlf);
 		Directory.CreateDirectory(input + "/sub/deeper");
-		File.WriteAllText(input + "/sub/deeper/d.eml", "Subject: Deep\r\n\r\nDeep body.\r\n");
+		File.WriteAllText(input + "/sub/deeper/d.eml", "Subject: Deep\r\n\r\nDeep body, Grüße.\r\n");
 
 		string mailbox = File.ReadAllText(Pack(input, output, 999, null));
 
@@ -36,7 +36,7 @@ public class PackTests
 		Assert.Contains("X-Mozilla-Status: 0001\r\n", mailbox);
 		Assert.DoesNotContain("0009", mailbox);
 		Assert.True(File.Exists(output + "/mboxPack.sbd/sub"));
-		Assert.Contains("Deep body.", File.ReadAllText(output + "/mboxPack.sbd/sub.sbd/deeper"));
+		Assert.Contains("Deep body, Grüße.\r\n", File.ReadAllText(output + "/mboxPack.sbd/sub.sbd/deeper"));
 	}
 
 	[Fact]

@@ -251,11 +251,11 @@ namespace mboxPack
 	
 
 			DirectoryInfo di = new DirectoryInfo (thisInputFolder );
-			FileInfo[] files = di.GetFiles();
 
 			DirectoryInfo[] dirs;
 			try 
 			{
+				FileInfo[] files = di.GetFiles();
 				// StreamWriter throws on an empty path, so a blank name is swapped for a fixed
 				// one.
 				if (thisOutputFile.Trim().Length == 0)
@@ -265,10 +265,11 @@ namespace mboxPack
 
 				foreach (FileInfo fi in files)              
 				{
+					FileStream mystream = null;
 					try 
 					{
-						FileStream mystream =
-							new FileStream(fi.FullName,FileMode.Open);
+						mystream =
+							new FileStream(fi.FullName,FileMode.Open,FileAccess.Read);
 
 						// Parsed only to read the subject and date. The raw bytes are read again
 						// below, so the message is written unchanged apart from the replacements.
@@ -288,7 +289,7 @@ namespace mboxPack
 							String mydate = mymessage.Date;
 						 
 							mystream =
-								new FileStream(fi.FullName,FileMode.Open);
+								new FileStream(fi.FullName,FileMode.Open,FileAccess.Read);
 
  
 							byte[] xb= new byte[mystream.Length ];
@@ -331,7 +332,9 @@ namespace mboxPack
 								sw.WriteLine("From - " + DateTime.Now.ToLongDateString() + " " +  DateTime.Now.ToLongTimeString());
 
 
-							sw.WriteLine(Encoding.ASCII.GetString(xb));
+							sw.Flush();
+							sw.BaseStream.Write(xb, 0, xb.Length);
+							sw.WriteLine();
 
 
 							RecordToLog ("Completed: " + mymessage.Subject );
@@ -383,6 +386,8 @@ namespace mboxPack
 						// continues with the next file.
 						string msg = ex.ToString();
 						RecordToLog ("*ERRROR* " + msg );
+						if (mystream != null)
+							mystream.Close();
 					}
 				}
 				sw.Flush();
