@@ -66,7 +66,7 @@ public class ByteUtil
 	/// </summary>
 	public static ArrayList ByteSplit(byte[] Source, byte[] Token, int Limit)
 	{
-		byte[] xb= new byte[Source.Length];
+		byte[] buffer= new byte[Source.Length];
 
 
 		//Create a SegmentedStream based on the byte array.
@@ -95,16 +95,16 @@ public class ByteUtil
 		while (Found)
 		{
 
-			int A = ss.Read(xb,Token, ref Found);
+			int readCount = ss.Read(buffer,Token, ref Found);
 
 
 			if (Found)
 			{
-				answer = new MemoryStream(xb, 0, A- Token.Length);
+				answer = new MemoryStream(buffer, 0, readCount- Token.Length);
 			}
 			else
 			{
-				answer = new MemoryStream(xb, 0, A + (Token.Length-1));
+				answer = new MemoryStream(buffer, 0, readCount + (Token.Length-1));
 			}
 			result.Add ( answer.ToArray() );
 
@@ -115,11 +115,11 @@ public class ByteUtil
 				ss.Position = ss.Position - ss.Available;
 				if ( ss.Position != ss.Length )
 				{
-					long	ll1 = ss.Length - ss.Position ;
+					long	remaining = ss.Length - ss.Position ;
 					ss.Flush();
-					byte[] rb= new byte[ll1];
-					ss.Read(rb,0,rb.Length);
-					result.Add(rb);
+					byte[] rest= new byte[remaining];
+					ss.Read(rest,0,rest.Length);
+					result.Add(rest);
 				}
 				Found = false;
 			}
@@ -139,8 +139,7 @@ public class ByteUtil
 			
 		byte[] token = Encoding.ASCII.GetBytes(Token);
 		byte[] source = Encoding.ASCII.GetBytes(Source);
-		ArrayList ans = new ArrayList();
-		ans = ByteSplit(source,token,Limit);
+		ArrayList ans = ByteSplit(source,token,Limit);
 
 
 		string[] answer = new string[ans == null ? 0 : ans.Count];
