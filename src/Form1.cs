@@ -22,7 +22,7 @@ public class Form1 : System.Windows.Forms.Form
 	{
 		if (disposing)
 		{
-			if (! (components == null))
+			if (components != null)
 			{
 				components.Dispose();
 			}
@@ -324,19 +324,19 @@ public class Form1 : System.Windows.Forms.Form
 	/// tries "mboxPack-1.sbd", then "mboxPack-2.sbd" and so on, and returns the first free one. The
 	/// result is a name only, not a full path. If filename is free, it comes back unchanged.
 	/// </summary>
-	private string GetCertainDirName(string outpath, string filename)
+	private string GetFreeDirName(string outpath, string filename)
 	{
 		if (Directory.Exists(outpath + "\\" + filename))
 		{
 			//we need to look through and find a directory that does not exist
 			int a = 1;
-			string xname;
+			string freeName;
 			string foldername;
 
 			while (true)
 			{
-				xname = Path.GetFileNameWithoutExtension(filename) + "-" + a.ToString() + Path.GetExtension(filename) + "";
-				foldername = outpath + "\\" + xname;
+				freeName = Path.GetFileNameWithoutExtension(filename) + "-" + a.ToString() + Path.GetExtension(filename);
+				foldername = outpath + "\\" + freeName;
 
 				if (Directory.Exists(foldername))
 				{
@@ -350,10 +350,10 @@ public class Form1 : System.Windows.Forms.Form
 				}
 			}
 
-			return xname;
+			return freeName;
 		}
 
-		return Path.GetFileNameWithoutExtension(filename) + Path.GetExtension(filename) + "";
+		return Path.GetFileNameWithoutExtension(filename) + Path.GetExtension(filename);
 
 	}
 
@@ -380,9 +380,6 @@ public class Form1 : System.Windows.Forms.Form
 			txtOutputFolder.Text += "\\";
 		}
 
-		string lastfilename = null;
-
-
 		//send to actual transfer method
 
 		string outputMbox = "mboxPack.sbd";
@@ -391,7 +388,7 @@ public class Form1 : System.Windows.Forms.Form
 		// output is never reused.
 		if (Directory.Exists(txtOutputFolder.Text + outputMbox))
 		{
-			outputMbox = GetCertainDirName(txtOutputFolder.Text, outputMbox);
+			outputMbox = GetFreeDirName(txtOutputFolder.Text, outputMbox);
 		}
 
 		string outputMboxDir = txtOutputFolder.Text + outputMbox;
@@ -432,9 +429,9 @@ public class Form1 : System.Windows.Forms.Form
 
 		StatusBar1.Text = "Working ....";
 
-		// lastfilename is always null here. Both path arguments are the new folder's path without
-		// its ".sbd" ending.
-		mboxPack.mboxPack mb = new mboxPack.mboxPack(lastfilename, txtInputFolder.Text, txtOutputFolder.Text + outputMbox.Replace(".sbd", ""),
+		// The log name is null, so no log file is written. Both path arguments are the new folder's
+		// path without its ".sbd" ending.
+		mboxPack.mboxPack mb = new mboxPack.mboxPack(null, txtInputFolder.Text, txtOutputFolder.Text + outputMbox.Replace(".sbd", ""),
 		txtOutputFolder.Text + outputMbox.Replace(".sbd", ""), StatusBar1, 999,
 		this.isRegistered, @"mboxPack",
 		"Please consider registering mboxPack.\r\n\r\nYou may visit :\r\nhttps://purchase.example/buy?item=PRODUCT_ID\r\nto purchase mboxPack now!\r\n\r\nor you may want to visit :\r\nhttp://vendor.example/mboxpack.html\r\nfor additional information\r\n\r\nThanks for trying mboxPack!\r\n\r\nSincerely, \r\nCalneVo Corp. Sales \r\nsales@vendor.example\r\n\r\n");
@@ -538,8 +535,6 @@ public class Form1 : System.Windows.Forms.Form
 	private void button2_Click(object sender, System.EventArgs e)
 	{
 		string path = "";
-		System.IO.Directory.GetLogicalDrives();
-
 		string[] drives = System.IO.Directory.GetLogicalDrives();
 
 		for (int x = 0; x < drives.Length; x++)

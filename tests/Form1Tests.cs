@@ -68,10 +68,10 @@ public class Form1Tests
 		string output = Helpers.NewFolder() + "\\";
 		using (Form1 form = new Form1())
 		{
-			Assert.Equal("mboxPack.sbd", Helpers.Call(form, "GetCertainDirName", output, "mboxPack.sbd"));
+			Assert.Equal("mboxPack.sbd", Helpers.Call(form, "GetFreeDirName", output, "mboxPack.sbd"));
 			Directory.CreateDirectory(output + "mboxPack.sbd");
 			Directory.CreateDirectory(output + "mboxPack-1.sbd");
-			Assert.Equal("mboxPack-2.sbd", Helpers.Call(form, "GetCertainDirName", output, "mboxPack.sbd"));
+			Assert.Equal("mboxPack-2.sbd", Helpers.Call(form, "GetFreeDirName", output, "mboxPack.sbd"));
 		}
 	}
 
