@@ -252,7 +252,6 @@ namespace mboxPack
 
 			DirectoryInfo di = new DirectoryInfo (thisInputFolder );
 
-			DirectoryInfo[] dirs;
 			try 
 			{
 				FileInfo[] files = di.GetFiles();
@@ -292,10 +291,10 @@ namespace mboxPack
 								new FileStream(fi.FullName,FileMode.Open,FileAccess.Read);
 
  
-							byte[] xb= new byte[mystream.Length ];
+							byte[] messageBytes= new byte[mystream.Length ];
 						 
 
-							mystream.Read(xb,0,xb.Length);
+							mystream.Read(messageBytes,0,messageBytes.Length);
 							mystream.Close();
 							
 
@@ -303,17 +302,17 @@ namespace mboxPack
 							// Bare CR becomes CRLF first; if that still leaves no CRLF, the file
 							// uses LF, and LF becomes CRLF. A file that already has CRLF is left
 							// alone, since replacing LF there would give CR CR LF.
-							if (Encoding.ASCII.GetString(xb).IndexOf("\r\n") <0 )
-								xb = ByteUtil.ByteReplace(xb, "\r","\r\n");
+							if (Encoding.ASCII.GetString(messageBytes).IndexOf("\r\n") <0 )
+								messageBytes = ByteUtil.ByteReplace(messageBytes, "\r","\r\n");
 
-							if (Encoding.ASCII.GetString(xb).IndexOf("\r\n") <0 )
-								xb = ByteUtil.ByteReplace(xb, "\n","\r\n");
+							if (Encoding.ASCII.GetString(messageBytes).IndexOf("\r\n") <0 )
+								messageBytes = ByteUtil.ByteReplace(messageBytes, "\n","\r\n");
 
 							// Every occurrence in the message is replaced, not just the header.
-							xb = ByteUtil.ByteReplace(xb, "X-Mozilla-Status: 0009", "X-Mozilla-Status: 0001");
+							messageBytes = ByteUtil.ByteReplace(messageBytes, "X-Mozilla-Status: 0009", "X-Mozilla-Status: 0001");
 
 							if (m_isRegistered == false)
-								xb = ByteUtil.ByteReplace(xb, "Subject:", "Subject:(Trial Version)");
+								messageBytes = ByteUtil.ByteReplace(messageBytes, "Subject:", "Subject:(Trial Version)");
 
 							if (thisOutputFile.Length > 250 )
 							{
@@ -333,7 +332,7 @@ namespace mboxPack
 
 
 							sw.Flush();
-							sw.BaseStream.Write(xb, 0, xb.Length);
+							sw.BaseStream.Write(messageBytes, 0, messageBytes.Length);
 							sw.WriteLine();
 
 
@@ -384,8 +383,7 @@ namespace mboxPack
 					{
 						// A file that cannot be opened or parsed is logged and skipped; the loop
 						// continues with the next file.
-						string msg = ex.ToString();
-						RecordToLog ("*ERRROR* " + msg );
+						RecordToLog ("*ERRROR* " + ex );
 						if (mystream != null)
 							mystream.Close();
 					}
@@ -414,8 +412,7 @@ namespace mboxPack
 				// Subfolders run only after this folder's writer is closed. Each subfolder's
 				// mailbox file and its output folder share one path, and its own children go under
 				// that path plus ".sbd".
-				dirs = di.GetDirectories();
-				foreach (DirectoryInfo dir in dirs)       
+				foreach (DirectoryInfo dir in di.GetDirectories())       
 				{             
 					if (dir.ToString() != "."  )
 					if (dir.ToString() != ".."  )
