@@ -392,6 +392,8 @@ public class Form1 : System.Windows.Forms.Form
 		}
 
 		string outputMboxDir = txtOutputFolder.Text + outputMbox;
+		// The mailbox file, and the stem of its .msf, is the new folder's path without ".sbd".
+		string outputMboxFile = txtOutputFolder.Text + outputMbox.Replace(".sbd", "");
 
 		try
 		{
@@ -401,9 +403,9 @@ public class Form1 : System.Windows.Forms.Form
 			// This is the sibling .msf file for the chosen name. For example,
 			// "c:\out\mboxPack-1.sbd" maps to "c:\out\mboxPack-1.msf". Any existing one is deleted
 			// before the pack runs.
-			if (File.Exists(txtOutputFolder.Text + outputMbox.Replace(".sbd", "") + ".msf"))
+			if (File.Exists(outputMboxFile + ".msf"))
 			{
-				File.Delete(txtOutputFolder.Text + outputMbox.Replace(".sbd", "") + ".msf");
+				File.Delete(outputMboxFile + ".msf");
 			}
 
 		}
@@ -429,10 +431,9 @@ public class Form1 : System.Windows.Forms.Form
 
 		StatusBar1.Text = "Working ....";
 
-		// The log name is null, so no log file is written. Both path arguments are the new folder's
-		// path without its ".sbd" ending.
-		mboxPack.mboxPack mb = new mboxPack.mboxPack(null, txtInputFolder.Text, txtOutputFolder.Text + outputMbox.Replace(".sbd", ""),
-		txtOutputFolder.Text + outputMbox.Replace(".sbd", ""), StatusBar1, 999,
+		// The log name is null, so no log file is written. Both path arguments are the mailbox file.
+		mboxPack.mboxPack mb = new mboxPack.mboxPack(null, txtInputFolder.Text, outputMboxFile,
+		outputMboxFile, StatusBar1, 999,
 		this.isRegistered, @"mboxPack",
 		"Please consider registering mboxPack.\r\n\r\nYou may visit :\r\nhttps://purchase.example/buy?item=PRODUCT_ID\r\nto purchase mboxPack now!\r\n\r\nor you may want to visit :\r\nhttp://vendor.example/mboxpack.html\r\nfor additional information\r\n\r\nThanks for trying mboxPack!\r\n\r\nSincerely, \r\nCalneVo Corp. Sales \r\nsales@vendor.example\r\n\r\n");
 
